@@ -337,10 +337,10 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         /// <param name="xpath">The xpath.</param>
         /// <returns></returns>
         public XmlNode GenerateNodeFromXPath(string xpath) {
-            // Starts from a new empty document and asks for attribute nodes by passing attr as
-            // true.
+            // Starts from a new empty document and asks for element nodes by passing attr as
+            // false.
             var doc = new XmlDocument();
-            return GenerateNodeFromXPath(doc, doc, xpath, true);
+            return GenerateNodeFromXPath(doc, doc, xpath, false);
         }
 
         /// <summary>
