@@ -78,13 +78,16 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                 processName += ".vshost";
                 processByRealName = Process.GetProcessesByName(processName);
             }
-            // Counts ".vshost" processes that already have a main window, remembering the first of
-            // them as the one to raise, plus the current process if it is among them without a
-            // window yet.
+            // Counts ".vshost" processes that already have a main window, remembering the first
+            // other one as the one to raise, plus the current process if it is among them, and
+            // records the current process's index whether or not it has a window yet.
             for (int index = 0; index < processByRealName.Length; index++) {
                 if (processByRealName[index].MainWindowHandle != IntPtr.Zero) {//MainWindow has been loaded
                     runningProcessCount++;
-                    if (activeThreadIndex == -1) {
+                    if (processByRealName[index].Id == Process.GetCurrentProcess().Id) {
+                        currentThreadIndex = index;
+                    }
+                    else if (activeThreadIndex == -1) {
                         activeThreadIndex = index;
                     }
                 }
@@ -228,12 +231,13 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         /// </summary>
         /// <param name="sleepInterval">time interval after which the network connection must be checked again.</param>
         public static void BeginCheckNetworkConnectionAlive(int sleepInterval) {
-            // A new thread starts only when none exists yet or the stored one was never started;
-            // the interval is taken only on that start.
-            if (liveNetworkCheckThread == null || (liveNetworkCheckThread.ThreadState & System.Threading.ThreadState.Unstarted) == System.Threading.ThreadState.Unstarted) {
+            // A new thread starts when none exists yet, the stored one was never started, or polling
+            // was ended; the interval is taken only on that start.
+            if (liveNetworkCheckThread == null || !isNetworkConnectionAlive || (liveNetworkCheckThread.ThreadState & System.Threading.ThreadState.Unstarted) == System.Threading.ThreadState.Unstarted) {
                 netConCheckInterval = sleepInterval;
                 ThreadStart threadStart = new ThreadStart(CheckIsNetworkConnectionAlive);
                 liveNetworkCheckThread = new Thread(threadStart);
+                liveNetworkCheckThread.IsBackground = true;
                 // The loop flag is set before Start so the thread's first check of it sees true.
                 isNetworkConnectionAlive = true;
                 liveNetworkCheckThread.Start();
@@ -286,8 +290,8 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         /// </summary>
         private static void CheckIsNetworkConnectionAlive() {
             // Each pass copies GetIsNetworkAvailable into liveNetworkState, then sleeps
-            // netConCheckInterval milliseconds.
-            while (isNetworkConnectionAlive) {
+            // netConCheckInterval milliseconds. A thread that a later Begin has replaced leaves.
+            while (isNetworkConnectionAlive && liveNetworkCheckThread == Thread.CurrentThread) {
                 if (!NetworkInterface.GetIsNetworkAvailable()) {
                     liveNetworkState = false;
                 }

@@ -10,8 +10,8 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
     public class WMIHelper {
         #region Fields
         /// <summary>
-        /// One watcher per direction. A second call to the matching method replaces the stored one,
-        /// and DetachUSBHandler stops only the one held here.
+        /// One watcher per direction. A second call to the matching method stops and replaces the
+        /// stored one, and DetachUSBHandler stops the one held here.
         /// </summary>
         ManagementEventWatcher addEventManagerWatch = null;
         ManagementEventWatcher removeEventManagerWatch = null;
@@ -43,6 +43,9 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                 WithinInterval = new TimeSpan(0, 0, 1),
                 Condition = @"TargetInstance ISA 'Win32_USBControllerdevice'"
             };
+            if (addEventManagerWatch != null) {
+                addEventManagerWatch.Stop();
+            }
             addEventManagerWatch = new ManagementEventWatcher(scope, query);
             addEventManagerWatch.EventArrived += new EventArrivedEventHandler(usbAddedCallback);
             // Events are raised on a thread other than the caller's, so UI code in the callback
@@ -64,6 +67,9 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
             };
             // Same setup as AddUSBHandler but for deletion events, kept in a separate watcher so
             // both directions can run at once.
+            if (removeEventManagerWatch != null) {
+                removeEventManagerWatch.Stop();
+            }
             removeEventManagerWatch = new ManagementEventWatcher(scope, query);
             removeEventManagerWatch.EventArrived += new EventArrivedEventHandler(usbRemoveCallback);
             removeEventManagerWatch.Start();

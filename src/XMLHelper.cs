@@ -77,6 +77,9 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         /// <param name="fileNameInAppPath">The file name in application path to load xml from.</param>
         public void LoadXmlFileInAppPath(string fileNameInAppPath) {
             try {
+                // Cleared first, so that after any failure XDoc is null and no earlier document is
+                // later saved over the new filePath.
+                xDoc = null;
                 // Get the application's base directory
                 string codeBase = Assembly.GetExecutingAssembly().CodeBase;
                 // CodeBase is a file URI, and UriBuilder.Path gives its path part still escaped.
@@ -90,8 +93,7 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                 // "Settings.xml" resolves next to the DLL itself.
                 filePath = Path.Combine(filePath, fileNameInAppPath);
 
-                // Any failure is swallowed: xDoc keeps its earlier value, possibly null, while
-                // filePath may already point at the new file. Callers must check XDoc to know
+                // Any failure is swallowed and leaves xDoc null. Callers must check XDoc to know
                 // whether loading worked.
                 xDoc = XDocument.Load(filePath);
             }
@@ -169,7 +171,7 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         /// <returns></returns>
         public int GetXmlElementCount(string xPath) {
             int count = 0;
-            var elements = xDoc.Elements(xPath);
+            var elements = xDoc.XPathSelectElements(xPath);
             count = elements.Count();
             return count;
         }
@@ -206,15 +208,14 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                                 attr.Value = attrVal;
                                 xmlnode.Attributes.Append(attr);
                             }
+                            parent.AppendChild(xmlnode);
                         }
                         else if (singleXpath == nodeName && attrName != null) {
                             var attr = xmlDocument.CreateAttribute(attrName);
                             attr.Value = attrVal;
                             xmlnode.Attributes.Append(attr);
                         }
-                        // For an element that already exists, this moves it to be the last child
-                        // of its parent, as AppendChild does with nodes already in the tree.
-                        parent.AppendChild(xmlnode);
+                        // Only a created element is appended; one that already exists keeps its place.
                         parent = xmlnode;
                     }
                 }
@@ -230,7 +231,7 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         /// <param name="xPath">The x path.</param>
         /// <returns></returns>
         public IEnumerable<XElement> GetXmlElements(string xPath) {
-            IEnumerable<XElement> elements = xDoc.Elements(xPath);
+            IEnumerable<XElement> elements = xDoc.XPathSelectElements(xPath);
             return elements;
         }
 
@@ -243,11 +244,12 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         public string ReadFromConfig(string element) {
             string configValue = string.Empty;
             if (xDoc != null) {
-                // Looks at any depth under any Configurations element and takes the first match.
-                // First throws InvalidOperationException when there is none, so a missing setting
-                // does not give the empty string.
-                var query = xDoc.Descendants("Configurations").Descendants(element).First().Value.ToString();
-                configValue = query;
+                // Looks at any depth under any Configurations element and takes the first match;
+                // a missing setting leaves the empty string.
+                var query = xDoc.Descendants("Configurations").Descendants(element).FirstOrDefault();
+                if (query != null) {
+                    configValue = query.Value;
+                }
             }
             return configValue;
         }

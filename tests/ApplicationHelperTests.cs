@@ -6,6 +6,7 @@
 using System;
 using System.IO.Ports;
 using System.Net.NetworkInformation;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Xunit;
@@ -49,6 +50,14 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net.Tests {
             bool available = NetworkInterface.GetIsNetworkAvailable();
             ApplicationHelper.LiveNetworkState = !available;
             ApplicationHelper.BeginCheckNetworkConnectionAlive(50);
+            Thread.Sleep(500);
+            ApplicationHelper.EndCheckNetworkConnectionAlive();
+            Assert.Equal(available, ApplicationHelper.LiveNetworkState);
+            // Polling begins again after it was ended, and on a background thread that lets the process exit.
+            ApplicationHelper.LiveNetworkState = !available;
+            ApplicationHelper.BeginCheckNetworkConnectionAlive(50);
+            var thread = (Thread)typeof(ApplicationHelper).GetField("liveNetworkCheckThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.True(thread.IsBackground);
             Thread.Sleep(500);
             ApplicationHelper.EndCheckNetworkConnectionAlive();
             Assert.Equal(available, ApplicationHelper.LiveNetworkState);

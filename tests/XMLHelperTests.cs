@@ -19,6 +19,7 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net.Tests {
             var helper = new XMLHelper();
             helper.LoadXmlFileInAppPath("TestSettings.xml");
             Assert.Equal("COM1", helper.ReadFromConfig("Port"));
+            Assert.Equal(string.Empty, helper.ReadFromConfig("Parity"));
             Assert.True(helper.UpdateConfig("Port", "COM3"));
             Assert.Equal("COM3", helper.ReadFromConfig("Port"));
             Assert.Equal("COM3", XDocument.Load(filePath).Root.Element("Port").Value);
@@ -47,6 +48,8 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net.Tests {
             Assert.Equal(string.Empty, helper.GetXmlElementValue("/Root/None", "id"));
             Assert.Equal(1, helper.GetXmlElementCount("Root"));
             Assert.Equal("Root", helper.GetXmlElements("Root").Single().Name.LocalName);
+            Assert.Equal(2, helper.GetXmlElementCount("Root/Item"));
+            Assert.Equal(new[] { "1", "2" }, helper.GetXmlElements("Root/Item").Select(item => (string)item.Attribute("id")));
         }
 
         [Fact]
