@@ -61,8 +61,8 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
             String executableName = String.Empty;
             Process[] processByName = new Process[0];
             int runningProcessCount = 0;
-            int currentThreadIndex = -1;
-            int activeThreadIndex = -1;
+            int currentProcessIndex = -1;
+            int activeProcessIndex = -1;
             // A name with a dot is treated as the ".vshost" form, so the part before the first dot
             // gives the plain name; otherwise the ".vshost" name is built by appending the suffix.
             // Either way processByName holds processes with the plain name and processByRealName
@@ -85,15 +85,15 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                 if (processByRealName[index].MainWindowHandle != IntPtr.Zero) {//MainWindow has been loaded
                     runningProcessCount++;
                     if (processByRealName[index].Id == Process.GetCurrentProcess().Id) {
-                        currentThreadIndex = index;
+                        currentProcessIndex = index;
                     }
-                    else if (activeThreadIndex == -1) {
-                        activeThreadIndex = index;
+                    else if (activeProcessIndex == -1) {
+                        activeProcessIndex = index;
                     }
                 }
                 else if (processByRealName[index].Id == Process.GetCurrentProcess().Id) {//Instance under psuedo loading state
                     runningProcessCount++;
-                    currentThreadIndex = index;
+                    currentProcessIndex = index;
                 }
             }
             // Example: a plain second launch sees two processes with the plain name and none with
@@ -114,8 +114,8 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                 }
                 else if (processByName.Length == 1 && runningProcessCount > 0) {
                     if (processByName[0].Id == Process.GetCurrentProcess().Id) {//If Vshost is the running instance then show it
-                        if (activeThreadIndex != -1) {
-                            ShowAndSetForegroundWindow(processByRealName[activeThreadIndex].MainWindowHandle);
+                        if (activeProcessIndex != -1) {
+                            ShowAndSetForegroundWindow(processByRealName[activeProcessIndex].MainWindowHandle);
                         }
                     }
                     else {//The acive instance is Vshost instance, so show the active window
@@ -123,11 +123,11 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                     }
                 }
                 else if (runningProcessCount > 1) {
-                    if (processByRealName[currentThreadIndex].Id == Process.GetCurrentProcess().Id && activeThreadIndex != -1) {
-                        ShowAndSetForegroundWindow(processByRealName[activeThreadIndex].MainWindowHandle);
+                    if (processByRealName[currentProcessIndex].Id == Process.GetCurrentProcess().Id && activeProcessIndex != -1) {
+                        ShowAndSetForegroundWindow(processByRealName[activeProcessIndex].MainWindowHandle);
                     }
                     else {
-                        ShowAndSetForegroundWindow(processByRealName[currentThreadIndex].MainWindowHandle);
+                        ShowAndSetForegroundWindow(processByRealName[currentProcessIndex].MainWindowHandle);
                     }
                 }
             }
@@ -148,9 +148,9 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
             // current Windows user is not in the Administrators role, meaning elevation is still
             // needed.
             bool requireAdminPrivilege = false;
-            WindowsIdentity currentWindow = WindowsIdentity.GetCurrent();
-            WindowsPrincipal currentWindowPricipal = new WindowsPrincipal(currentWindow);
-            if (!currentWindowPricipal.IsInRole(WindowsBuiltInRole.Administrator)) {
+            WindowsIdentity currentIdentity = WindowsIdentity.GetCurrent();
+            WindowsPrincipal currentPrincipal = new WindowsPrincipal(currentIdentity);
+            if (!currentPrincipal.IsInRole(WindowsBuiltInRole.Administrator)) {
                 requireAdminPrivilege = true;
             }
             return requireAdminPrivilege;
@@ -204,11 +204,11 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         public static List<string> GetCOMPorts() {
             // Copies the names into a new list in the order GetPortNames returns them; an empty
             // list means no ports were found.
-            List<string> cOMPorts = new List<string>();
+            List<string> comPorts = new List<string>();
             foreach (string portName in SerialPort.GetPortNames()) {
-                cOMPorts.Add(portName);
+                comPorts.Add(portName);
             }
-            return cOMPorts;
+            return comPorts;
         }
 
         /// <summary>
