@@ -188,17 +188,17 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
         public static XmlDocument GenerateXPathXmlElements(XmlDocument xmlDocument, string xpath, string nodeName, string attrName, string attrVal) {
             // Starts at the document node so that the first path segment finds or becomes the root
             // element.
-            var parent = (XmlNode)xmlDocument;
+            XmlNode parent = xmlDocument;
             if (xmlDocument != null && !string.IsNullOrEmpty(xpath)) {
                 string[] xpaths = xpath.Split('/');
-                string xpathIndex = string.Empty;
+                string currentXPath = string.Empty;
                 // Segments are taken in order and joined into a growing absolute path, so
                 // "Root/Item" looks up "/Root" and then "/Root/Item". Empty segments from leading,
                 // trailing or doubled slashes are skipped.
                 foreach (string singleXpath in xpaths) {
                     if (!string.IsNullOrEmpty(singleXpath)) {
-                        xpathIndex += "/" + singleXpath.Trim();
-                        XmlNode xmlnode = xmlDocument.SelectSingleNode(xpathIndex);
+                        currentXPath += "/" + singleXpath.Trim();
+                        XmlNode xmlnode = xmlDocument.SelectSingleNode(currentXPath);
                         if (xmlnode == null) {
                             // When attrName is given, every element created along the way gets the
                             // attribute, not only the one named nodeName.
@@ -246,9 +246,9 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
             if (xDoc != null) {
                 // Looks at any depth under any Configurations element and takes the first match;
                 // a missing setting leaves the empty string.
-                var query = xDoc.Descendants("Configurations").Descendants(element).FirstOrDefault();
-                if (query != null) {
-                    configValue = query.Value;
+                var setting = xDoc.Descendants("Configurations").Descendants(element).FirstOrDefault();
+                if (setting != null) {
+                    configValue = setting.Value;
                 }
             }
             return configValue;
@@ -371,7 +371,7 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
                 // attr decides whether a missing segment becomes an attribute of parent or a child
                 // element.
                 if (attr) {
-                    var attrNode = doc.CreateAttribute(nodeName.Substring(0));
+                    var attrNode = doc.CreateAttribute(nodeName);
                     xmlnode = parent.Attributes.Append(attrNode);
                 }
                 else {
