@@ -66,7 +66,7 @@ namespace TordeLio.CommonMiddleware.CommonUtility.Net {
             if (maxValue != minValue) {
                 result = (currentValue - minValue) * HUNDRED_DOUBLE / (Math.Abs(maxValue - minValue));
             }
-            return Math.Round(result, 1);
+            return Math.Round(result, ONE);
         }
 
         /// <summary>
